@@ -1,0 +1,312 @@
+using Tencent.GDT;
+using ToastPlugin;
+using UnityEngine;
+
+namespace YFAPI.ADV.YouLiangHui
+{
+    /// <summary>
+    /// Wraps the three YouLiangHui interstitial kinds. Each load builds a new ad object, and each
+    /// listener reloads its own kind after the ad closes, so one is ready for the next show.
+    /// </summary>
+    public class Intersititial : MonoBehaviour
+    {
+        /// <summary>
+        /// 无视频的插屏广告
+        /// </summary>
+        private UnifiedInterstitialAd noVideoAd;
+
+        /// <summary>
+        /// 视频插屏广告
+        /// </summary>
+        private UnifiedInterstitialAd videoAd;
+
+        /// <summary>
+        /// 全屏视频插屏广告
+        /// </summary>
+        private UnifiedInterstitialAd fullScreenVideoAd;
+
+        /// <summary>
+        /// 广告是否已加载
+        /// </summary>
+        private static bool isLoaded = false;
+
+        /// <summary>
+        /// 单例实例
+        /// </summary>
+        public static Intersititial Instance;
+
+        void Awake()
+        {
+            // The listeners reload through Instance after an ad closes, so this component must
+            // have woken before any ad closes.
+            Instance = this;
+        }
+
+        /// <summary>
+        /// 加载无视频插屏广告
+        /// </summary>
+        public void LoadNoVideoAd()
+        {
+            // One static flag serves all three kinds. Any load clears it, and the next OnAdLoaded
+            // from any kind sets it.
+            isLoaded = false;
+            noVideoAd = new UnifiedInterstitialAd(Constants.intersititialNoVideoPosId);
+            noVideoAd.SetListener(new UnifiedInterstitialAdListener(0));
+            noVideoAd.LoadAd();
+        }
+
+        /// <summary>
+        /// 展示无视频插屏广告
+        /// </summary>
+        public void ShowNoVideoAd()
+        {
+            InnerShowAd(noVideoAd, false);
+        }
+
+        /// <summary>
+        /// 加载视频插屏广告
+        /// </summary>
+        public void LoadVideoAd()
+        {
+            isLoaded = false;
+            videoAd = new UnifiedInterstitialAd(YFAdvID.ylh_intersititialVideoPosId);
+            videoAd.SetListener(new UnifiedInterstitialAdListener(1));
+            videoAd.LoadAd();
+        }
+
+        /// <summary>
+        /// 展示视频插屏广告
+        /// </summary>
+        public void ShowVideoAd()
+        {
+            InnerShowAd(videoAd, false);
+        }
+
+        /// <summary>
+        /// 加载全屏视频插屏广告
+        /// </summary>
+        public void LoadFullScreenVideoAd()
+        {
+            isLoaded = false;
+            fullScreenVideoAd = new UnifiedInterstitialAd(YFAdvID.ylh_intersititialFullScreenVideoPosId);
+            fullScreenVideoAd.SetListener(new UnifiedInterstitialAdListener(2));
+            // The full-screen video plays with sound.
+            fullScreenVideoAd.SetVideoMuted(false);
+            fullScreenVideoAd.LoadFullScreenAd();
+        }
+
+        /// <summary>
+        /// 展示全屏视频插屏广告
+        /// </summary>
+        public void ShowFullScreenVideoAd()
+        {
+            InnerShowAd(fullScreenVideoAd, true);
+        }
+
+        /// <summary>
+        /// 展示逻辑
+        /// </summary>
+        /// <param name="ad">广告</param>
+        /// <param name="isFullScreen">是否全屏类型广告</param>
+        private void InnerShowAd(UnifiedInterstitialAd ad, bool isFullScreen)
+        {
+            // When the ad is not ready, this starts a new load and returns without showing. The
+            // caller has to show again after OnAdLoaded has fired.
+            if (ad == null || !isLoaded)
+            {
+                string logStr = "请先加载广告";
+                // 重新加载当前广告
+                if (isFullScreen)
+                {
+                    LoadFullScreenVideoAd();
+                }
+                else
+                {
+                    LoadVideoAd();
+                }
+                // The load above has just cleared isLoaded, so this is true unless OnAdLoaded ran
+                // before LoadAd returned.
+                if (!isLoaded)
+                {
+                    logStr = "等待广告加载完成";
+                }
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+                return;
+            }
+            // eCPM is logged only for an ad that is about to be shown.
+            Debug.unityLogger.Log(Constants.tagForLog, "ecpm=" + ad.GetECPM());
+            Debug.unityLogger.Log(Constants.tagForLog, "ecpm level=" + ad.GetECPMLevel());
+            if (isFullScreen)
+            {
+                //以全屏方式展示广告
+                ad.ShowFullScreenAd();
+            }
+            else
+            {
+                ad.Show();
+            }
+        }
+
+        /// <summary>
+        /// index selects the kind: 0 is no-video, 1 is video and 2 is full-screen, as passed by the
+        /// three load methods.
+        /// </summary>
+        private class UnifiedInterstitialAdListener : IUnifiedInterstitialAdListener
+        {
+
+            int index;
+            public UnifiedInterstitialAdListener(int i)
+            {
+                index = i;
+            }
+
+            public void OnAdLoaded()
+            {
+                isLoaded = true;
+                string logStr = "OnAdLoaded";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnError(AdError error)
+            {
+                string logStr = "OnError" + error.GetErrorMsg();
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnAdShown()
+            {
+                string logStr = "OnAdShown";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+                // Only the video interstitial reports its showing, with 3 as the interstitial type
+                // code and 2 as the YouLiangHui network code.
+                if(index==1)
+                {
+                    UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_intersititialVideoPosId, 3, 2, null);
+                }
+                
+            }
+
+            public void OnAdExposured()
+            {
+                string logStr = "OnAdExposured";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnAdClicked()
+            {
+                string logStr = "OnAdClicked";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnAdLeaveApp()
+            {
+                string logStr = "OnAdLeaveApp";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnAdClosed()
+            {
+                string logStr = "OnAdClosed";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+                // Reloads the kind that has just closed. An index outside 0 to 2 reloads nothing.
+                switch (index)
+                {
+                    case 0:
+                        Instance.LoadNoVideoAd();
+                        break;
+                    case 1:
+                        Instance.LoadVideoAd();
+                        break;
+                    case 2:
+                        Instance.LoadFullScreenVideoAd();
+                        break;
+                }
+            }
+
+            public void OnAdRenderSuccess()
+            {
+                string logStr = "OnAdRenderSuccess";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnAdRenderFail()
+            {
+                string logStr = "OnAdRenderFail";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoCached()
+            {
+                string logStr = "OnVideoCached";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoInit()
+            {
+                string logStr = "OnVideoInit";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoLoading()
+            {
+                string logStr = "OnVideoLoading";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoStarted()
+            {
+                string logStr = "OnVideoStarted";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoPaused()
+            {
+                string logStr = "OnVideoPaused";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoCompleted()
+            {
+                string logStr = "OnVideoCompleted";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoError()
+            {
+                string logStr = "OnVideoError";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoDetailPageShown()
+            {
+                string logStr = "OnVideoDetailPageShown";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+
+            public void OnVideoDetailPageClosed()
+            {
+                string logStr = "OnVideoDetailPageClosed";
+                ToastHelper.ShowToast(logStr);
+                Debug.unityLogger.Log(Constants.tagForLog, logStr);
+            }
+        }
+    }
+}
