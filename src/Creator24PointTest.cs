@@ -555,7 +555,7 @@ public class Creator24PointTest
                         firstStr = numbers[records[1].index1] + operations[(int)(records[1].type)] + "(" + temp +")";
                     }
                 }
-                else if (records[0].type == PointGame24.OperationType.division && records[1].index2 == -1 && records[1].type == PointGame24.OperationType.division)
+                else if ((records[0].type == PointGame24.OperationType.division || records[0].type == PointGame24.OperationType.Multiplication) && records[1].index2 == -1 && records[1].type == PointGame24.OperationType.division)
                 {
                     firstStr = numbers[records[1].index1] + operations[(int)(records[1].type)] + "(" + temp + ")";
                 }

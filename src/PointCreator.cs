@@ -262,13 +262,14 @@ public class PointCreator : MonoBehaviour
                     record2.index1 = FindIndex(temp3, array3[j]);
                     record2.index2 = FindIndex(temp3, array3[i]);
                     record2.type = OperationType.Reduce;
+                    // Operands are swapped, so the earlier result (i == 0) lands in index2.
                     if (i == 0)
                     {
-                        record2.index1 = -1;
+                        record2.index2 = -1;
                     }
                     else if (j == 0)
                     {
-                        record2.index2 = -1;
+                        record2.index1 = -1;
                     }
                     record2.isUseFirst = false;
                     records.Add(record2);
@@ -310,11 +311,11 @@ public class PointCreator : MonoBehaviour
                     record2.type = OperationType.division;
                     if (i == 0)
                     {
-                        record2.index1 = -1;
+                        record2.index2 = -1;
                     }
                     else if (j == 0)
                     {
-                        record2.index2 = -1;
+                        record2.index1 = -1;
                     }
                     record2.isUseFirst = false;
                     records.Add(record2);
@@ -632,7 +633,7 @@ public class PointCreator : MonoBehaviour
                     }
 
                 }
-                else if (records[0].type == OperationType.division && records[1].index2 == -1 && records[1].type == OperationType.division)
+                else if ((records[0].type == OperationType.division || records[0].type == OperationType.Multiplication) && records[1].index2 == -1 && records[1].type == OperationType.division)
                 {
                     after = numbers[records[1].index1].ToString() + operations[(int)records[1].type] + "(" + first + ")";
                 }
