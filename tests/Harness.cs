@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Test helper: the server stand-in in-process on 127.0.0.1, the game pointed at it, and frames
+/// stepped until a condition holds.
+/// </summary>
+public static class Harness
+{
+    static WebApplication server;
+
+    static Harness()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid() + ".txt"));
+        StartServer(180);
+    }
+
+    /// <summary>
+    /// (Re)starts the stand-in, forgetting every account and token.
+    /// </summary>
+    public static void StartServer(int matchSeconds)
+    {
+        server?.StopAsync().Wait();
+        server = GameServerHost.Create(new[] { "--urls", "http://127.0.0.1:0", "--MatchSeconds", matchSeconds.ToString() });
+        server.StartAsync().Wait();
+        WebURL.BaseURL = server.Urls.First() + "/";
+    }
+
+    public static void StepUntil(Func<bool> done, int frames = 200)
+    {
+        for (int i = 0; i < frames && !done(); i++)
+        {
+            Engine.Step(0.02f);
+        }
+        Assert.True(done());
+    }
+
+    public static void Steps(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.Step(0.02f);
+        }
+    }
+
+    /// <summary>
+    /// Signs in a new device user and makes it the game's user.
+    /// </summary>
+    public static string NewUser()
+    {
+        string token = null;
+        UnitySingleton<UserAccountMgr>.Instance.SelfLoginToServer(Guid.NewGuid().ToString(), (ok, error) => token = UnitySingleton<UserAccountMgr>.Instance.Token);
+        StepUntil(() => token != null);
+        UnitySingleton<PointGameDataMgr>.Instance.UserName = null;
+        UnitySingleton<PointGameDataMgr>.Instance.InitToken();
+        StepUntil(() => UnitySingleton<PointGameDataMgr>.Instance.UserName != null);
+        return token;
+    }
+}
