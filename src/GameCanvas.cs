@@ -183,6 +183,8 @@ public class GameCanvas : MonoBehaviour
     private void ShowCanvas(int gateIndex)
     {
         gameCanvas.SetActive(true);
+        // The count read in Start may predate the sign-in's user data, so it is shown again here.
+        txt_tipCount.text = UnitySingleton<PointGameDataMgr>.Instance.TipCount.ToString();
         // The level index is stored before LoadPointGame because that method reads it to pick the
         // numbers.
         UnitySingleton<PointGameDataMgr>.Instance.curGateIndex = gateIndex;

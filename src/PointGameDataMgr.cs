@@ -41,9 +41,10 @@ public class PointGameDataMgr : UnitySingleton<PointGameDataMgr>
     }
 
     /// <summary>
-    /// Takes the signed-in user's token and fetches the user's name, hints, wins and progress.
+    /// Takes the signed-in user's token and fetches the user's name, hints, wins and progress;
+    /// callBack, when given, runs once they are in.
     /// </summary>
-    public void InitToken()
+    public void InitToken(Action callBack = null)
     {
         UserToken = UnitySingleton<UserAccountMgr>.Instance.Token;
         Get(WebURL.UserInfoURL, (data) =>
@@ -52,6 +53,10 @@ public class PointGameDataMgr : UnitySingleton<PointGameDataMgr>
             TipCount = (int)data["tipcount"];
             WinAllCount = (int)data["wincount"];
             passGates = data["passgates"].ToObject<int[]>();
+            if (callBack != null)
+            {
+                callBack();
+            }
         });
     }
 

@@ -29,6 +29,7 @@ public class PointGameUI : MonoBehaviour
                 row.SetParent(content);
             }
             gateItems[i] = Instantiate(gateItemPrefab, row).GetComponent<GateItem>();
+            gateItems[i].gameObject.name = "Gate" + (i + 1);
             gateItems[i].InitItem(i + 1, this);
         }
         for (int i = 1; i <= PointGameDataMgr.ChapterCount; i++)
@@ -41,6 +42,13 @@ public class PointGameUI : MonoBehaviour
 
         EventCenter.AddListener(EventType.OpenPointUICanvas, ShowCanvas);
         RefreshGates();
+    }
+
+    private void Start()
+    {
+        // The progress may still be on its way from the sign-in, so the grid is shown again once
+        // it is in.
+        UnitySingleton<PointGameDataMgr>.Instance.InitToken(RefreshGates);
     }
 
     private void OnDestroy()

@@ -51,6 +51,50 @@ public static class Harness
     }
 
     /// <summary>
+    /// Launches the game through the start as a new device with fresh PlayerPrefs; agreed: the
+    /// user agreement and privacy policy were accepted before.
+    /// </summary>
+    public static Player Launch(bool agreed = true)
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid() + ".txt"));
+        Environment.SetEnvironmentVariable("ANDROID_ID", Guid.NewGuid().ToString());
+        PlayerPrefs.SetInt("PointGame_ReadPrivate", agreed ? 1 : 0);
+        Player player = new Player();
+        Run(player.Launch);
+        return player;
+    }
+
+    /// <summary>
+    /// Runs commands through the start, one a line; returns what was printed.
+    /// </summary>
+    public static string Run(this Player player, string commands)
+    {
+        return Run(() =>
+        {
+            foreach (string line in commands.Split('\n'))
+            {
+                player.Execute(line);
+            }
+        });
+    }
+
+    static string Run(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>
     /// Signs in a new device user and makes it the game's user.
     /// </summary>
     public static string NewUser()

@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> pendingDestroy = new List<Object>();
-        static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         static string pendingScene;
         static bool building;
         static bool tapPending;
@@ -115,6 +115,30 @@ namespace UnityEngine
             {
                 Send(c, "OnApplicationPause", new object[] { pause });
             }
+        }
+
+        /// <summary>
+        /// A prefab: it lives outside the scene, its components never wake, its clones do.
+        /// </summary>
+        public static GameObject Prefab(string name)
+        {
+            return new GameObject(name, false) { isPrefab = true };
+        }
+
+        /// <summary>
+        /// The player ends: every root is destroyed, DontDestroyOnLoad's too, and a later Load
+        /// starts afresh.
+        /// </summary>
+        public static void Reset()
+        {
+            foreach (GameObject root in roots.ToArray())
+            {
+                DestroyNow(root);
+            }
+            DestroyPending();
+            coroutines.Clear();
+            pendingScene = null;
+            QuitRequested = false;
         }
 
         internal static void LoadScene(string sceneName)
@@ -280,7 +304,7 @@ namespace UnityEngine
         /// </summary>
         internal static void Send(Component c, string method, object[] args)
         {
-            string key = c.GetType().FullName + "." + method + "/" + args.Length;
+            (Type, string, int) key = (c.GetType(), method, args.Length);
             if (!messages.TryGetValue(key, out MethodInfo info))
             {
                 for (Type t = c.GetType(); t != null && info == null; t = t.BaseType)

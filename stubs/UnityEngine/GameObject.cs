@@ -113,6 +113,20 @@ namespace UnityEngine
             return AddComponent(type);
         }
 
+        /// <summary>
+        /// Finds a component without adding one.
+        /// </summary>
+        public bool TryGetComponent<T>(out T component) where T : Component
+        {
+            component = (T)components.Find(c => c is T && !c.isDestroyed);
+            return component != null;
+        }
+
+        public T[] GetComponents<T>() where T : Component
+        {
+            return components.FindAll(c => c is T && !c.isDestroyed).ConvertAll(c => (T)c).ToArray();
+        }
+
         internal T FindInTree<T>() where T : Object
         {
             if (!activeInHierarchy)

@@ -53,6 +53,7 @@ namespace UnityEngine
         {
             GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
             GameObject clone = GameObject.Clone(source);
+            clone.name = source.name + "(Clone)";
             if (parent != null)
             {
                 clone.transform.SetParent(parent);
