@@ -132,6 +132,7 @@ public class ServerTests
             Data.UserToken = tokens[0];
             mgr.curSelfProcess = solved;
             mgr.SendGateInfoToServer(() => { });
+            Harness.Steps(2);
             for (int user = 0; user < 2; user++)
             {
                 Data.UserToken = tokens[user];

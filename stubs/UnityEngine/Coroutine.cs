@@ -55,7 +55,11 @@ namespace UnityEngine
             }
             if (operation != null)
             {
-                // A web request ends within its frame, so runs are repeatable.
+                // A web request takes one whole frame and ends in the next, so runs are repeatable.
+                if (Engine.frame < lastFrame + 2)
+                {
+                    return false;
+                }
                 operation.task?.Wait(TimeSpan.FromSeconds(60));
                 return true;
             }
