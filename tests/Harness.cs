@@ -51,14 +51,18 @@ public static class Harness
     }
 
     /// <summary>
-    /// Launches the game through the start as a new device with fresh PlayerPrefs; agreed: the
-    /// user agreement and privacy policy were accepted before.
+    /// Launches the game through the start, fresh: as a new device with new PlayerPrefs, where
+    /// agreed means the agreement and policy were accepted and autoLogin lets the start sign in.
     /// </summary>
-    public static Player Launch(bool agreed = true)
+    public static Player Launch(bool agreed = true, bool autoLogin = true, bool fresh = true)
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid() + ".txt"));
-        Environment.SetEnvironmentVariable("ANDROID_ID", Guid.NewGuid().ToString());
-        PlayerPrefs.SetInt("PointGame_ReadPrivate", agreed ? 1 : 0);
+        if (fresh)
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid() + ".txt"));
+            Environment.SetEnvironmentVariable("ANDROID_ID", Guid.NewGuid().ToString());
+            PlayerPrefs.SetInt("PointGame_ReadPrivate", agreed ? 1 : 0);
+            PlayerPrefs.SetInt("PointGame_IsLogin", autoLogin ? 1 : 0);
+        }
         Player player = new Player();
         Run(player.Launch);
         return player;

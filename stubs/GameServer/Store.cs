@@ -147,6 +147,10 @@ namespace GameServer
 
         public object DeviceLogin(string androidId)
         {
+            if (androidId == "" || !androidId.All(ch => char.IsAsciiLetterOrDigit(ch) || ch == '.' || ch == '-' || ch == '_'))
+            {
+                return Refuse(400, "设备号无效");
+            }
             return SignIn(FindOrAdd(u => u.AndroidId == androidId, () => new User { AndroidId = androidId, Name = "玩家" + GameServerHost.Md5(androidId).Substring(0, 4) }));
         }
 
