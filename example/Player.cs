@@ -216,7 +216,8 @@ public class Player
     }
 
     /// <summary>
-    /// Prints the active objects under go with their texts, inputs, toggles, fills and sprites.
+    /// Prints the active objects under go with their texts, inputs, toggles, fills, sprites and
+    /// textures.
     /// </summary>
     static void Show(GameObject go, int depth)
     {
@@ -247,6 +248,10 @@ public class Player
             {
                 line += (image.fillAmount < 1 ? " fill=" + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) : "")
                     + (image.sprite != null ? " sprite=" + image.sprite.name : "");
+            }
+            if (c is RawImage raw && raw.texture != null)
+            {
+                line += " texture=" + raw.texture.name.Substring(raw.texture.name.LastIndexOf('/') + 1);
             }
             if (c is Graphic g && (g.color.r < 1 || g.color.g < 1 || g.color.b < 1) && g.color.a > 0)
             {

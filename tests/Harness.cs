@@ -51,21 +51,33 @@ public static class Harness
     }
 
     /// <summary>
-    /// Launches the game through the start, fresh: as a new device with new PlayerPrefs, where
-    /// agreed means the agreement and policy were accepted and autoLogin lets the start sign in.
+    /// Launches the game through the start, fresh: as a new device with new PlayerPrefs (see
+    /// NewPrefs).
     /// </summary>
-    public static Player Launch(bool agreed = true, bool autoLogin = true, bool fresh = true)
+    public static Player Launch(bool agreed = true, bool autoLogin = true, bool fresh = true, bool newPlayer = false)
     {
         if (fresh)
         {
-            Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid() + ".txt"));
             Environment.SetEnvironmentVariable("ANDROID_ID", Guid.NewGuid().ToString());
-            PlayerPrefs.SetInt("PointGame_ReadPrivate", agreed ? 1 : 0);
-            PlayerPrefs.SetInt("PointGame_IsLogin", autoLogin ? 1 : 0);
+            NewPrefs(agreed, autoLogin, newPlayer);
         }
         Player player = new Player();
         Run(player.Launch);
         return player;
+    }
+
+    /// <summary>
+    /// Points PlayerPrefs at a new file: agreed, the agreement and policy were accepted; autoLogin,
+    /// the start may sign in; newPlayer, the tutorial has not been done. Returns the file.
+    /// </summary>
+    public static string NewPrefs(bool agreed = true, bool autoLogin = true, bool newPlayer = false)
+    {
+        string file = Path.Combine(Path.GetTempPath(), "tests-playerprefs-" + Guid.NewGuid() + ".txt");
+        Environment.SetEnvironmentVariable("PLAYERPREFS", file);
+        PlayerPrefs.SetInt("PointGame_ReadPrivate", agreed ? 1 : 0);
+        PlayerPrefs.SetInt("PointGame_IsLogin", autoLogin ? 1 : 0);
+        PlayerPrefs.SetInt("IsNewPlayer", newPlayer ? 0 : 1);
+        return file;
     }
 
     /// <summary>
