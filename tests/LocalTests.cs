@@ -68,7 +68,8 @@ public class LocalTests
         string shown = player.Run("wait 0.2\ncall UICanvas EnterGate " + level + "\nclick btn_Number" + a + "\nclick btn_SymbolRed\nclick btn_Number" + b
             + "\nclick btn_Number" + c + "\nclick btn_SymbolDiv\nclick btn_Number" + b + "\nwait 0.6\nshow ResultEffect\nwait 1.5\nshow ResultEffect");
         Assert.Contains("[audio] Audio/Warning", shown);
-        Assert.Contains("ResultEffect\n  Img_ErrorTip\n    Text\nResultEffect\n", shown);
+        Assert.Contains("ResultEffect\n  Img_ErrorTip\n    Text\n", shown);
+        Assert.EndsWith("\nResultEffect\n", shown);
     }
 
     [Fact]

@@ -131,11 +131,15 @@ namespace UnityEngine
         /// </summary>
         public static void Reset()
         {
-            foreach (GameObject root in roots.ToArray())
+            // An OnDestroy may make new objects (a singleton asked for); they go too.
+            while (roots.Count > 0)
             {
-                DestroyNow(root);
+                foreach (GameObject root in roots.ToArray())
+                {
+                    DestroyNow(root);
+                }
             }
-            DestroyPending();
+            pendingDestroy.Clear();
             coroutines.Clear();
             pendingScene = null;
             QuitRequested = false;

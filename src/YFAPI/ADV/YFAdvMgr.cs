@@ -67,11 +67,18 @@ namespace YFAPI.ADV
             ylh_BannerAd = GetComponent<BannerExample>();
             ylh_IntersititialAd = GetComponent<Intersititial>();
             sigmob = GetComponent<SigmobAdMgr>();
+            // The Android bridge for BaiDu and KuaiShou, the same class LoginCanvas reaches.
+            _ajc = new AndroidJavaObject("com.selviro.adunitylib.Unity2AndroidAD");
         }
         // Start is called before the first frame update
         void Start()
         {
-
+            if (isUseAD)
+                return;
+            InitSDK();
+            playCount = new int[advRates.Count];
+            awakeCor = StartCoroutine(CloseAwakeLogo());
+            StartCoroutine(LoadSplash());
         }
 
         IEnumerator LoadSplash()
