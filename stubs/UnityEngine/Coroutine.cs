@@ -24,11 +24,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal Task task;
-
-        public bool isDone
-        {
-            get { return task == null || task.IsCompleted; }
-        }
     }
 
     public sealed class Coroutine : YieldInstruction

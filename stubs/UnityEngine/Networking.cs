@@ -41,7 +41,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest;
     }
 
     public class UnityWebRequest : IDisposable
@@ -89,7 +88,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            return new UnityWebRequestAsyncOperation { webRequest = this, task = Send() };
+            return new UnityWebRequestAsyncOperation { task = Send() };
         }
 
         async Task Send()

@@ -46,11 +46,6 @@ namespace UnityEngine
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
-        }
     }
 
     public struct Color
@@ -72,16 +67,10 @@ namespace UnityEngine
         {
             get { return new Color(1, 1, 1, 1); }
         }
-
-        public override string ToString()
-        {
-            return "RGBA(" + r.ToString("0.###") + ", " + g.ToString("0.###") + ", " + b.ToString("0.###") + ", " + a.ToString("0.###") + ")";
-        }
     }
 
     public enum KeyCode
     {
-        None,
         S
     }
 
