@@ -103,7 +103,7 @@ public class OnlineTests
         player.Run(ToOnline);
         StartAiFight(player, 0);
         // Easy: the first answer comes 4 s after the start plus 10 to 25 s.
-        Assert.Contains("Txt_passTip \"0/10\"", player.Run("wait 13.9\nshow EnemyProgress"));
+        Assert.Contains("Txt_passTip \"0/10\"", player.Run("wait 13.8\nshow EnemyProgress"));
         Assert.Contains("Txt_passTip \"1/10\"", player.Run("wait 15.2\nshow EnemyProgress"));
         // The AI's tenth answer is a loss.
         Online.curEnemyProcess = 9;
@@ -187,14 +187,16 @@ public class OnlineTests
     [Fact]
     public void AtTheServersMatchTimeMoreSolvedWins()
     {
-        Harness.StartServer(4);
+        Harness.StartServer(6);
         try
         {
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
             (Player a, RemotePlayer b) = StartTwoPlayerFight();
             using (b)
             {
                 Solve(a);
-                Thread.Sleep(4000);
+                Assert.True(clock.ElapsedMilliseconds < 6000, "the fight began too late to be decided by the clock");
+                Thread.Sleep(6500);
                 Assert.EndsWith("Img_Vector\n", a.Run("wait 3.1\nwait 1.6\nshow GameResPanel"));
                 Assert.EndsWith("Img_Fail\n", b.Run("wait 3.1\nwait 1.6\nshow GameResPanel"));
             }

@@ -31,6 +31,7 @@ public class TutorialTests
         shown = player.Run("click Btn_OnLine\nwait 0.1" + Tip + "\nclick Btn_Difficulty0\nshow NewPlayerGuid");
         Assert.EndsWith("Txt_GuidTip \"联机对战总共划分为5个难度，可以根据自己的想法来挑战呦，请选择简单模式开始匹配。\"\n[audio] Audio/NormalButtonClick\nEasy\n[player] no object NewPlayerGuid\n", shown.Replace("更新接口调用,房间号：\n", ""));
         Assert.Equal(1, PlayerPrefs.GetInt("IsNewPlayer"));
+        player.Run("wait 0.1\nclick Btn_Cancel\nwait 0.1");
     }
 
     [Fact]
