@@ -8,6 +8,12 @@ using Xunit;
 
 public class ServerTests
 {
+    public ServerTests()
+    {
+        // No scene of an earlier test runs on beside the managers called here.
+        Engine.Reset();
+    }
+
     static PointGameDataMgr Data
     {
         get { return UnitySingleton<PointGameDataMgr>.Instance; }
