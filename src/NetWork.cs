@@ -27,6 +27,16 @@ public class NetWork : UnitySingleton<NetWork>
         StartCoroutine(Send(UnityWebRequest.Post(url, form), header, token, sortDic, callBack));
     }
 
+    /// <summary>
+    /// NetPost with the sign computed from the posted fields themselves.
+    /// </summary>
+    public void NetPost(string url, string header, string token, string[] keys, string[] values, Action<string> callBack)
+    {
+        Dictionary<string, string> sortDic = keys.Zip(values, (k, v) => new KeyValuePair<string, string>(k, v))
+            .OrderBy(p => p.Key).ToDictionary(p => p.Key, p => p.Value);
+        NetPost(url, header, token, keys, values, sortDic, callBack);
+    }
+
     public void NetGetTexture(string url, Action<Texture2D> callBack)
     {
         StartCoroutine(GetTexture(url, callBack));

@@ -2,7 +2,6 @@ using Newtonsoft.Json.Linq;
 using PointGame24;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -181,10 +180,8 @@ public class PointGameDataMgr : UnitySingleton<PointGameDataMgr>
 
     private void Post(string url, string[] keys, string[] values, Action<JToken> onSuccess)
     {
-        Dictionary<string, string> sortDic = keys.Zip(values, (k, v) => new KeyValuePair<string, string>(k, v))
-            .OrderBy(p => p.Key).ToDictionary(p => p.Key, p => p.Value);
         UnitySingleton<NetWork>.Instance.NetPost(url, WebURL.URLHeader, WebURL.GetHeaderToken(UserToken),
-            keys, values, sortDic, (serverData) => OnServerData(serverData, onSuccess));
+            keys, values, (serverData) => OnServerData(serverData, onSuccess));
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class OnlineTests
         player.Run("wait 3");
         for (int i = 0; i < 10; i++)
         {
-            Assert.Same(UnitySingleton<PointGameDataMgr>.Instance.onlineData.pointDataitems[0, i * 24 + System.Array.IndexOf(Enumerable(i), Online.pointDataItems[i])], Online.pointDataItems[i]);
+            Assert.Contains(Online.pointDataItems[i], Band(i));
         }
         string shown = Solve(player) + player.Run("show SelfProgress\nshow DebugText");
         Assert.Contains("Txt_passTip \"1/10\"", shown);
@@ -86,7 +86,10 @@ public class OnlineTests
         Assert.Matches("Text \"您的当前排名为：\\d+\"", shown);
     }
 
-    static PointGame24.PointDataItem[] Enumerable(int band)
+    /// <summary>
+    /// The 24 easy puzzles that the band-th question is drawn from.
+    /// </summary>
+    static PointGame24.PointDataItem[] Band(int band)
     {
         PointGame24.PointDataItem[] items = new PointGame24.PointDataItem[24];
         for (int j = 0; j < 24; j++)

@@ -1,7 +1,5 @@
 using Newtonsoft.Json.Linq;
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace YFAPI.ADV
@@ -27,10 +25,8 @@ namespace YFAPI.ADV
 
         private void Send(string url, string[] keys, string[] values, Action<bool> callBack)
         {
-            Dictionary<string, string> sortDic = keys.Zip(values, (k, v) => new KeyValuePair<string, string>(k, v))
-                .OrderBy(p => p.Key).ToDictionary(p => p.Key, p => p.Value);
             UnitySingleton<NetWork>.Instance.NetPost(url, WebURL.URLHeader,
-                WebURL.GetHeaderToken(UnitySingleton<PointGameDataMgr>.Instance.UserToken), keys, values, sortDic, (serverData) =>
+                WebURL.GetHeaderToken(UnitySingleton<PointGameDataMgr>.Instance.UserToken), keys, values, (serverData) =>
                 {
                     bool isSuccess = (int)JObject.Parse(serverData)["code"] == 200;
                     if (!isSuccess)
