@@ -57,6 +57,7 @@ public class OnLineDataMgr : MonoBehaviour
         curSelfProcess = 0;
         curEnemyProcess = 0;
         isGameStart = false;
+        isTimeStart = false;
         GameTime = GameAllTime;
         // Both recorded times start at the full time, so a side that solved nothing keeps 180 for
         // the tie-break.

@@ -105,9 +105,10 @@ public class OnlineTests
         Player player = Harness.Launch();
         player.Run(ToOnline);
         StartAiFight(player, 0);
-        // Easy: the first answer comes 4 s after the start plus 10 to 25 s.
+        // Easy: the first answer comes 4 s after the start plus 10 to 25 s, the second 1.5 s plus
+        // another 10 to 25 s after it: none before 14 s, one or two once 29 s have passed.
         Assert.Contains("Txt_passTip \"0/10\"", player.Run("wait 13.8\nshow EnemyProgress"));
-        Assert.Contains("Txt_passTip \"1/10\"", player.Run("wait 15.2\nshow EnemyProgress"));
+        Assert.Matches("Txt_passTip \"[12]/10\"", player.Run("wait 15.4\nshow EnemyProgress"));
         // The AI's tenth answer is a loss.
         Online.curEnemyProcess = 9;
         string shown = player.Run("wait 28.2\nshow GameResPanel");
@@ -140,8 +141,9 @@ public class OnlineTests
         shown = player.Run("click Btn_GoToMenu\nclick ReturnTip/Btn_Ok\nwait 1.6\nshow GameResPanel");
         Assert.Contains("[audio] Audio/GameOnlineFail", shown);
         Assert.EndsWith("Img_Fail\n", shown);
-        player.Run("click Btn_Return\nclick Btn_Difficulty1\nwait 20");
-        shown = player.Run("pause\nresume\nwait 1.6\nshow GameResPanel");
+        // A second fight's clock waits for its own countdown.
+        Assert.EndsWith("Txt_Timer \"180\"\n", player.Run("click Btn_Return\nclick Btn_Difficulty1\nwait 19.5\nshow Txt_Timer"));
+        shown = player.Run("wait 0.5\npause\nresume\nwait 1.6\nshow GameResPanel");
         Assert.EndsWith("Img_Fail\n", shown);
     }
 
