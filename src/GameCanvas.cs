@@ -456,12 +456,9 @@ public class GameCanvas : MonoBehaviour
         }
         else
         {
-            // With no hints left, the tap goes to the ad path, and the count animation runs after
-            // the server call.
-            UnitySingleton<PointGameDataMgr>.Instance.WatchAdvFromServer(() =>
-            {
-                EventCenter.Broadcast(EventType.UpdateTipFromAdv);
-            });
+            // With no hints left, the tap shows a rewarded video; WatchAdvOver asks the server for
+            // the hints once it has played to the end.
+            UnitySingleton<YFAdvMgr>.Instance.ShowExpressRewardAd();
         }
     }
 

@@ -142,7 +142,11 @@ public class LoginCanvas : MonoBehaviour
 
     public string GetAndroidID()
     {
-        _ajc = new AndroidJavaObject("com.selviro.adunitylib.Unity2AndroidAD");
+        // One bridge serves every sign-in attempt.
+        if (_ajc == null)
+        {
+            _ajc = new AndroidJavaObject("com.selviro.adunitylib.Unity2AndroidAD");
+        }
         GetPhoneBaseData();
         return androidid;
     }
@@ -161,9 +165,11 @@ public class LoginCanvas : MonoBehaviour
     {
         Debug.Log("本地");
         PlayerPrefs.SetInt("PointGame_IsLogin", 1);
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("LocalLogin");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        {
+            jo.Call("LocalLogin");
+        }
     }
 
     /// <summary>

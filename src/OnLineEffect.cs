@@ -39,6 +39,10 @@ public class OnLineEffect : MonoBehaviour
     private Text txt_errorTip;
 
     private List<Tween> tweensTipList = new List<Tween>();
+    /// <summary>
+    /// The error banner's close, stopped by ResetTipEffect so it can't hide a later banner.
+    /// </summary>
+    private Coroutine closeErrorCor;
 
     private void Awake()
     {
@@ -243,7 +247,7 @@ public class OnLineEffect : MonoBehaviour
             {
                 // After the banner has fully shown, about 0.5 seconds, it stays up for one more
                 // second and then closes.
-                StartCoroutine(CloseErrorEffect());
+                closeErrorCor = StartCoroutine(CloseErrorEffect());
             }));
 
         }));
@@ -291,6 +295,10 @@ public class OnLineEffect : MonoBehaviour
             tween.Kill();
         }
         tweensTipList.Clear();
+        if (closeErrorCor != null)
+        {
+            StopCoroutine(closeErrorCor);
+        }
         img_failTip.fillAmount = 0;
         txt_failTip.color = new Color(1f, 1f, 1f, 0);
         img_failTip.gameObject.SetActive(false);

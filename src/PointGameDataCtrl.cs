@@ -56,6 +56,12 @@ public class PointGameDataCtrl : Singleton<PointGameDataCtrl>
                 result.up = result.up / k;
                 break;
         }
+        // The GCD can carry the numerator's sign, so the sign is moved back to up.
+        if (result.down < 0)
+        {
+            result.up = -result.up;
+            result.down = -result.down;
+        }
         return result;
     }
 

@@ -113,7 +113,7 @@ public class RegisterPanel : MonoBehaviour
 
     {
 
-        return Regex.IsMatch(str_handset, @"^[1]+[3,4,5,6,7,8,9]+\d{9}");
+        return Regex.IsMatch(str_handset, @"^[1]+[3456789]+\d{9}");
 
     }
 

@@ -201,7 +201,7 @@ public class UIEffect : MonoBehaviour
             // fully appeared.
             tweensTipList.Add(DOTween.To(() => txt_errorTip.color, x => txt_errorTip.color = x, new Color(1, 1, 1, 1), .2f).SetEase(Ease.Linear).OnComplete(() =>
             {
-                base.StartCoroutine(CloseErrorEffect());
+                closeErrorCor = base.StartCoroutine(CloseErrorEffect());
             }));
         }));
     }
@@ -232,6 +232,10 @@ public class UIEffect : MonoBehaviour
             t.Kill();
         }
         tweensTipList.Clear();
+        if (closeErrorCor != null)
+        {
+            StopCoroutine(closeErrorCor);
+        }
 
         img_failTip.fillAmount = 0;
         txt_failTip.color = new Color(1, 1, 1, 0);
@@ -253,6 +257,10 @@ public class UIEffect : MonoBehaviour
     }
 
     private List<Tween> tweensTipList = new List<Tween>();
+    /// <summary>
+    /// The error banner's close, stopped by ResetTipEffect so it can't hide a later banner.
+    /// </summary>
+    private Coroutine closeErrorCor;
 
 
 

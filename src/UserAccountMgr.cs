@@ -34,7 +34,8 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
         LoginedPassword = password;
         PlayerPrefs.SetInt("IsLogined", isLogined);
         PlayerPrefs.SetString("LoginedAccount", account);
-        PlayerPrefs.SetString("LoginedPassword", password);
+        // The password is kept for this run only; the device's preferences never hold it.
+        PlayerPrefs.SetString("LoginedPassword", "");
         PlayerPrefs.Save();
     }
 
@@ -71,7 +72,10 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
                 Debug.LogError(serverData);
 
                 string message = jObject["message"].ToString();
-                callBack(false, message);
+                if (callBack != null)
+                {
+                    callBack(false, message);
+                }
 
                 UnitySingleton<NetWork>.Instance.SetError(serverData);
             }
@@ -116,7 +120,10 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
                 Debug.LogError(serverData);
 
                 string message = jObject["message"].ToString();
-                callBack(false, message);
+                if (callBack != null)
+                {
+                    callBack(false, message);
+                }
 
                 UnitySingleton<NetWork>.Instance.SetError(serverData);
             }
@@ -153,7 +160,10 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
                 Debug.LogError(serverData);
 
                 string message = jObject["message"].ToString();
-                callBack(false, message);
+                if (callBack != null)
+                {
+                    callBack(false, message);
+                }
 
                 UnitySingleton<NetWork>.Instance.SetError(serverData);
             }
@@ -184,7 +194,10 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
                 Debug.LogError(serverData);
 
                 string message = jObject["message"].ToString();
-                callBack(false, message);
+                if (callBack != null)
+                {
+                    callBack(false, message);
+                }
 
                 UnitySingleton<NetWork>.Instance.SetError(serverData);
             }
@@ -228,7 +241,10 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
                 UnitySingleton<NetWork>.Instance.SetError(serverData);
 
                 string message = jObject["message"].ToString();
-                callBack(false, message);
+                if (callBack != null)
+                {
+                    callBack(false, message);
+                }
             }
         });
     }
@@ -252,7 +268,7 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
     ///获取设备码
     public static string GetAndroidID()
     {
-        string AndroidID = "none";
+        string AndroidID = "";
         if (string.IsNullOrEmpty(AndroidID))
         {
             AndroidID = "none";

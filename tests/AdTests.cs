@@ -43,6 +43,8 @@ public class AdTests
         Assert.Equal(1, Splash(2, 4.6f).calls);
         Splash(4, 1.3f);
         Assert.Equal(0, PlayerPrefs.GetInt("SPLASH_PLAY_COUNT"));
+        // A counter saved under larger weights starts the round again.
+        Assert.Contains("[ad] Example load splash", Splash(7, 1.3f).shown);
 
         // Weights 2 and 1: counter values 0 and 1 go to the first network, 2 to the second, then back.
         Player player = Harness.Launch();
@@ -91,6 +93,7 @@ public class AdTests
         Assert.Contains("[android] Unity2AndroidAD.ShowBaiDuIntersititialAd()", shown);
         Assert.Contains("[ad] SigmobAdMgr show interstitial", shown);
         Assert.Contains("[android] Unity2AndroidAD.ShowKuaiShouInterstitialAd(5000000002)", shown);
+        Assert.Contains("YLH: OnAdShown", player.Run("call YFAdvMgr ShowNoVideoAd\ncall YFAdvMgr ShowNoVideoAd"));
         shown = player.Run("call YFAdvMgr LoadExpressBannerAd\ncall YFAdvMgr ShowExpressBannerAd\ncall YFAdvMgr ShowExpressBannerAd\nwait 0.1\ncall YFAdvMgr CloseBannerAd\ncall YFAdvMgr ClearAd");
         Assert.Contains("[ad] Example load banner\n[ad] Example show banner\n", shown);
         Assert.Contains("[server] ad shown: ylh-banner type 2 network 2", shown);

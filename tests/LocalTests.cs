@@ -100,6 +100,7 @@ public class LocalTests
         shown = player.Run("click Btn_ResetGame\nclick Btn_GetTip\nwait 0.1\nclick Btn_ResetGame\nclick Btn_GetTip\nwait 0.1\nclick Btn_ResetGame\nclick Btn_GetTip\nwait 0.2\nshow OtherButton\nwait 1.5\nshow Btn_GetTip");
         Assert.Contains("Txt_Count \"0\"", shown);
         Assert.Contains("Img_tipAddBg", shown);
+        Assert.Contains("[ad] Example show reward video", shown);
         Assert.EndsWith("Btn_GetTip\n  Txt_Count \"3\"\n", shown);
     }
 

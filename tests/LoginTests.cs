@@ -38,6 +38,7 @@ public class LoginTests
     public void DeviceSignInShowsTheWaitPanelAndARefusalClearsTheOpenId()
     {
         Assert.Contains("[scene] PointGame24_Local", Harness.Launch().Run("wait 0.1"));
+        Assert.Equal(Environment.GetEnvironmentVariable("ANDROID_ID"), UserAccountMgr.GetAndroidID());
         Player player = Harness.Launch(autoLogin: false);
         string shown = player.Run("wait 0.1\nclick MainPanel/Btn_Login\nshow WaitCanvas\nwait 0.1");
         Assert.StartsWith("[android] Unity2AndroidAD.GetPhoneBaseData()\nWaitCanvas\n  Panel\n    wait\n[scene] PointGame24_Local", shown);
@@ -84,7 +85,7 @@ public class LoginTests
         Assert.Contains("密码格式错误，请输入8到16位密码!", login(phone, "pass"));
         Assert.Contains("Tip \"提示：账号或密码错误\"", login(phone, "password2"));
         Assert.Contains("[scene] MainScene", login(phone, "password1"));
-        Assert.Equal((1, phone), (PlayerPrefs.GetInt("IsLogined"), PlayerPrefs.GetString("LoginedAccount")));
+        Assert.Equal((1, phone, ""), (PlayerPrefs.GetInt("IsLogined"), PlayerPrefs.GetString("LoginedAccount"), PlayerPrefs.GetString("LoginedPassword")));
     }
 
     [Fact]

@@ -174,11 +174,12 @@ namespace UnityEngine
                 {
                     building = false;
                 }
+                // A destroy that these Awakes ask for waits for the end of the next frame, as in
+                // Unity, after the scene's Starts.
                 foreach (GameObject root in roots.ToArray())
                 {
                     AwakeTree(root);
                 }
-                DestroyPending();
             }
         }
 

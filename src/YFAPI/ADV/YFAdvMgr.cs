@@ -110,8 +110,8 @@ namespace YFAPI.ADV
         /// <summary>
         /// Picks the splash network by weighted rotation. Each advItem owns playCount consecutive
         /// counter values. For example, weights 2 and 1 with sum 3 give counter values 0 and 1 to
-        /// the first network and 2 to the second, then the counter wraps to 0. A counter at or
-        /// above the total of the weights matches no item, and nothing loads.
+        /// the first network and 2 to the second, then the counter wraps to 0. A counter saved at or
+        /// above the total of the weights, before the weights were lowered, starts again at 0.
         /// </summary>
         void LoadSplashAd()
         {
@@ -121,6 +121,10 @@ namespace YFAPI.ADV
             int index = GetAdvRateListIndex(AdvType.Splash);
             int temp = 0;
             int splashPlayCount = PlayerPrefs.GetInt("SPLASH_PLAY_COUNT", 0);// 启动图播放的次数 （需要用本地判断，因为退出重载后播放次数一直是从0开始）
+            if (splashPlayCount >= advRates[index].sum)
+            {
+                splashPlayCount = 0;
+            }
             for (int i = 0; i < advRates[index].advItems.Length; i++)
             {
                 temp += advRates[index].advItems[i].playCount;

@@ -26,9 +26,10 @@ namespace YFAPI.ADV.YouLiangHui
         private UnifiedInterstitialAd fullScreenVideoAd;
 
         /// <summary>
-        /// 广告是否已加载
+        /// 广告是否已加载: one flag a kind, indexed as the listeners are (0 no-video, 1 video, 2
+        /// full-screen).
         /// </summary>
-        private static bool isLoaded = false;
+        private static bool[] isLoaded = new bool[3];
 
         /// <summary>
         /// 单例实例
@@ -47,11 +48,10 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         public void LoadNoVideoAd()
         {
-            // One static flag serves all three kinds. Any load clears it, and the next OnAdLoaded
-            // from any kind sets it.
-            isLoaded = false;
+            // A load clears its kind's flag, and OnAdLoaded from this ad sets it.
+            isLoaded[0] = false;
             noVideoAd = new UnifiedInterstitialAd(Constants.intersititialNoVideoPosId);
-            noVideoAd.SetListener(new UnifiedInterstitialAdListener(0));
+            noVideoAd.SetListener(new UnifiedInterstitialAdListener(0, noVideoAd));
             noVideoAd.LoadAd();
         }
 
@@ -60,7 +60,7 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         public void ShowNoVideoAd()
         {
-            InnerShowAd(noVideoAd, false);
+            InnerShowAd(noVideoAd, false, 0);
         }
 
         /// <summary>
@@ -68,9 +68,9 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         public void LoadVideoAd()
         {
-            isLoaded = false;
+            isLoaded[1] = false;
             videoAd = new UnifiedInterstitialAd(YFAdvID.ylh_intersititialVideoPosId);
-            videoAd.SetListener(new UnifiedInterstitialAdListener(1));
+            videoAd.SetListener(new UnifiedInterstitialAdListener(1, videoAd));
             videoAd.LoadAd();
         }
 
@@ -79,7 +79,7 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         public void ShowVideoAd()
         {
-            InnerShowAd(videoAd, false);
+            InnerShowAd(videoAd, false, 1);
         }
 
         /// <summary>
@@ -87,9 +87,9 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         public void LoadFullScreenVideoAd()
         {
-            isLoaded = false;
+            isLoaded[2] = false;
             fullScreenVideoAd = new UnifiedInterstitialAd(YFAdvID.ylh_intersititialFullScreenVideoPosId);
-            fullScreenVideoAd.SetListener(new UnifiedInterstitialAdListener(2));
+            fullScreenVideoAd.SetListener(new UnifiedInterstitialAdListener(2, fullScreenVideoAd));
             // The full-screen video plays with sound.
             fullScreenVideoAd.SetVideoMuted(false);
             fullScreenVideoAd.LoadFullScreenAd();
@@ -100,7 +100,7 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         public void ShowFullScreenVideoAd()
         {
-            InnerShowAd(fullScreenVideoAd, true);
+            InnerShowAd(fullScreenVideoAd, true, 2);
         }
 
         /// <summary>
@@ -108,11 +108,12 @@ namespace YFAPI.ADV.YouLiangHui
         /// </summary>
         /// <param name="ad">广告</param>
         /// <param name="isFullScreen">是否全屏类型广告</param>
-        private void InnerShowAd(UnifiedInterstitialAd ad, bool isFullScreen)
+        /// <param name="index">the kind, as the listeners number them</param>
+        private void InnerShowAd(UnifiedInterstitialAd ad, bool isFullScreen, int index)
         {
-            // When the ad is not ready, this starts a new load and returns without showing. The
-            // caller has to show again after OnAdLoaded has fired.
-            if (ad == null || !isLoaded)
+            // When the ad is not ready, this starts a new load of its kind and returns without
+            // showing. The caller has to show again after OnAdLoaded has fired.
+            if (ad == null || !isLoaded[index])
             {
                 string logStr = "请先加载广告";
                 // 重新加载当前广告
@@ -120,13 +121,17 @@ namespace YFAPI.ADV.YouLiangHui
                 {
                     LoadFullScreenVideoAd();
                 }
+                else if (index == 0)
+                {
+                    LoadNoVideoAd();
+                }
                 else
                 {
                     LoadVideoAd();
                 }
-                // The load above has just cleared isLoaded, so this is true unless OnAdLoaded ran
+                // The load above has just cleared the flag, so this is true unless OnAdLoaded ran
                 // before LoadAd returned.
-                if (!isLoaded)
+                if (!isLoaded[index])
                 {
                     logStr = "等待广告加载完成";
                 }
@@ -156,14 +161,23 @@ namespace YFAPI.ADV.YouLiangHui
         {
 
             int index;
-            public UnifiedInterstitialAdListener(int i)
+            /// <summary>
+            /// The ad this listener was set on. A load that a newer ad of its kind has replaced
+            /// marks nothing ready.
+            /// </summary>
+            UnifiedInterstitialAd ad;
+            public UnifiedInterstitialAdListener(int i, UnifiedInterstitialAd ad)
             {
                 index = i;
+                this.ad = ad;
             }
 
             public void OnAdLoaded()
             {
-                isLoaded = true;
+                if (ad == (index == 0 ? Instance.noVideoAd : index == 1 ? Instance.videoAd : Instance.fullScreenVideoAd))
+                {
+                    isLoaded[index] = true;
+                }
                 string logStr = "OnAdLoaded";
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);

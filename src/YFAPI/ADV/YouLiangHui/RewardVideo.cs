@@ -32,7 +32,7 @@ namespace YFAPI.ADV.YouLiangHui
             // Every load builds a new ad object, and isLoaded stays false until OnAdLoaded fires.
             isLoaded = false;
             rewardVideoAd = new RewardVideoAd(YFAdvID.ylh_rewardVideoPosId);
-            rewardVideoAd.SetListener(new ExampleRewardVideoADListener());
+            rewardVideoAd.SetListener(new ExampleRewardVideoADListener(rewardVideoAd));
             rewardVideoAd.SetVideoMuted(!volumeOn);
             rewardVideoAd.LoadAd();
         }
@@ -59,9 +59,23 @@ namespace YFAPI.ADV.YouLiangHui
 
         private sealed class ExampleRewardVideoADListener : IRewardVideoAdListener
         {
+            /// <summary>
+            /// The ad this listener was set on. A load that a newer ad has replaced marks nothing
+            /// ready.
+            /// </summary>
+            private readonly RewardVideoAd ad;
+
+            public ExampleRewardVideoADListener(RewardVideoAd ad)
+            {
+                this.ad = ad;
+            }
+
             public void OnAdLoaded()
             {
-                isLoaded = true;
+                if (ad == Instance.rewardVideoAd)
+                {
+                    isLoaded = true;
+                }
                 string logStr = "OnAdLoaded";
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);
@@ -123,15 +137,15 @@ namespace YFAPI.ADV.YouLiangHui
                 string logStr = "OnAdClosed";
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);
-                // Closing before OnRewarded skips all three steps. Their order is: reward the
-                // game, report the close, then preload the next ad.
+                // Closing before OnRewarded skips the first two steps. Their order is: reward the
+                // game, report the close, then preload the next ad, as the shown one is used up.
                 if (isOver)
                 {
                     UnitySingleton<YFAdvMgr>.Instance.CallReward();
                     UnitySingleton<YFAdvMgr>.Instance.CloseAdToServer();
-                    RewardVideo.Instance.LoadRewardVideoAd();
 
                 }
+                RewardVideo.Instance.LoadRewardVideoAd();
             }
 
             public void OnError(AdError error)
