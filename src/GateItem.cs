@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Unity.IO.LowLevel.Unsafe;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's scene loading and for the low-level IO namespace one script
-// imports.
+// Stand-in for the Unity engine's scene loading.
 namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
@@ -12,15 +11,5 @@ namespace UnityEngine.SceneManagement
         {
             Engine.LoadScene(sceneName);
         }
-    }
-}
-
-namespace Unity.IO.LowLevel.Unsafe
-{
-    /// <summary>
-    /// GateItem imports this namespace; nothing in it is called.
-    /// </summary>
-    public static class AsyncReadManager
-    {
     }
 }
