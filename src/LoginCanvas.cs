@@ -39,8 +39,8 @@ public class LoginCanvas : MonoBehaviour
         btn_Login = transform.Find("MainPanel/Btn_Login").GetComponent<Button>();
         btn_Login.onClick.AddListener(OnLoginClick);
 
-        btn_Login = transform.Find("MainPanel/Btn_Register").GetComponent<Button>();
-        btn_Login.onClick.AddListener(OnRegisterClick);
+        btn_Register = transform.Find("MainPanel/Btn_Register").GetComponent<Button>();
+        btn_Register.onClick.AddListener(OnRegisterClick);
 
         mainPanel = transform.Find("MainPanel").gameObject;
         loginPanel = transform.Find("LoginPanel").gameObject;

@@ -251,19 +251,18 @@ public class UserAccountMgr : UnitySingleton<UserAccountMgr>
 
     public static string UserMd5(string str)
     {
-        string cl = str;
-        StringBuilder pwd = new StringBuilder();
+        StringBuilder hex = new StringBuilder();
         MD5 md5 = MD5.Create();//实例化一个md5对像 
                                // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　 
-        byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
-        for (int i = 0; i < s.Length; i++)
+        byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
+        for (int i = 0; i < hash.Length; i++)
         {
            
                 // 将得到的字节使用十六进制格式，X2 格式后的字符是大写字符 
-                pwd.Append(s[i].ToString("X2"));
+                hex.Append(hash[i].ToString("X2"));
           
         }
-        return pwd.ToString();
+        return hex.ToString();
     }
     ///获取设备码
     public static string GetAndroidID()

@@ -53,7 +53,7 @@ public class GeneratorTests
     }
 
     [Fact]
-    public void SetsThatNeedTheMendsGetTrueTips()
+    public void ChainedQuotientsAndSwappedOperandsGetTrueTips()
     {
         Assert.Equal("9÷(1×3)×8", Solve(typeof(Creator24PointTest), null, new[] { 1, 3, 8, 9 }));
         Assert.True(Formula.Makes24(Solve(typeof(Creator24PointTest), null, new[] { 1, 1, 3, 10 }), new[] { 1, 1, 3, 10 }));
