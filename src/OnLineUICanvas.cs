@@ -9,8 +9,8 @@ using UnityEngine.UI;
 /// </summary>
 public class OnLineUICanvas : MonoBehaviour
 {
-    RectTransform[] rect_selectedButton = new RectTransform[5];
-    DifficultySelectedItem[] difficultySelectedItems = new DifficultySelectedItem[5];
+    RectTransform[] rect_selectedButton = new RectTransform[difficultyCount];
+    DifficultySelectedItem[] difficultySelectedItems = new DifficultySelectedItem[difficultyCount];
     const int difficultyCount = 5;
 
     GameObject uiPanel;

@@ -17,7 +17,7 @@ namespace YFAPI.ADV
         /// When true, every public entry point in this class returns at once, so no ad is loaded or
         /// shown and no callback is added, removed or invoked.
         /// </summary>
-        private bool isUseAD;
+        private bool isAdOff;
         public List<AdvRate> advRates = new List<AdvRate>();
         public string RewardUUID = "";
         public GameObject AwakeLogo;
@@ -73,7 +73,7 @@ namespace YFAPI.ADV
         // Start is called before the first frame update
         void Start()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             InitSDK();
             playCount = new int[advRates.Count];
@@ -115,11 +115,11 @@ namespace YFAPI.ADV
         /// </summary>
         void LoadSplashAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             //当前启动图渠道
             int index = GetAdvRateListIndex(AdvType.Splash);
-            int temp = 0;
+            int weightSum = 0;
             int splashPlayCount = PlayerPrefs.GetInt("SPLASH_PLAY_COUNT", 0);// 启动图播放的次数 （需要用本地判断，因为退出重载后播放次数一直是从0开始）
             if (splashPlayCount >= advRates[index].sum)
             {
@@ -127,8 +127,8 @@ namespace YFAPI.ADV
             }
             for (int i = 0; i < advRates[index].advItems.Length; i++)
             {
-                temp += advRates[index].advItems[i].playCount;
-                if (splashPlayCount < temp)
+                weightSum += advRates[index].advItems[i].playCount;
+                if (splashPlayCount < weightSum)
                 {
                     // The counter is advanced and saved before the network load starts, so a
                     // failed load still moves the rotation on.
@@ -156,7 +156,7 @@ namespace YFAPI.ADV
         /// </summary>
         public void SplashAdOver()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             // Stopping the fallback timer keeps it from calling SplashAdOver a second time after
             // the ad has already ended the splash.
@@ -176,7 +176,7 @@ namespace YFAPI.ADV
         }
         public void AddSplashOverCallBack(Action action)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             // Multicast delegate: adding the same action twice calls it twice, and each remove
             // takes away one copy.
@@ -184,7 +184,7 @@ namespace YFAPI.ADV
         }
         public void RemoveSplashOverCallBack(Action action)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             splashCallBack -= action;
         }
@@ -199,7 +199,7 @@ namespace YFAPI.ADV
         /// </summary>
         public void LoadExpressRewardAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             var index = GetAdvRateListIndex(AdvType.RewardVideo);
             // Preloads every network with a nonzero weight, not just the next one in rotation, so
@@ -231,15 +231,15 @@ namespace YFAPI.ADV
         }
         public void ShowExpressRewardAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             int index = GetAdvRateListIndex(AdvType.RewardVideo);
-            int temp = 0;
+            int weightSum = 0;
             // Same weighted rotation as LoadSplashAd, using the counter for this ad type.
             for (int i = 0; i < advRates[index].advItems.Length; i++)
             {
-                temp += advRates[index].advItems[i].playCount;
-                if (playCount[index] < temp)
+                weightSum += advRates[index].advItems[i].playCount;
+                if (playCount[index] < weightSum)
                 {
                     playCount[index] = (playCount[index] + 1) % advRates[index].sum;
                     switch (advRates[index].advItems[i].advManufacturer)
@@ -247,30 +247,28 @@ namespace YFAPI.ADV
                         case AdvManufacturer.ChangShangJia:
                             // The impression is reported before the ad is shown. The show runs in
                             // the callback whatever isSuccess is, so the ad still appears after a
-                            // failed report but waits for the reply. The third argument is the
-                            // network code: 1 ChangShangJia, 2 YouLiangHui, 3 BaiDu, 4 Sigmob, 5
-                            // KuaiShou. Codes 3 and 5 are the same ones AddFullAdToServer parses.
-                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.csj_rewardVideoPosId, 1, 1, (isSuccess) => {
+                            // failed report but waits for the reply.
+                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.csj_rewardVideoPosId, 1, (int)AdvManufacturer.ChangShangJia, (isSuccess) => {
                                 csjExample.ShowExpressRewardAd();
                             });
                             break;
                         case AdvManufacturer.YouLiangHui:
-                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_rewardVideoPosId, 1, 2, (isSuccess) => {
+                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_rewardVideoPosId, 1, (int)AdvManufacturer.YouLiangHui, (isSuccess) => {
                                 ylh_RewardAd.ShowRewardVideoAd();
                             });
                             break;
                         case AdvManufacturer.Sigmob:
-                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.sigmob_rewardVideoPosId, 1, 4, (isSuccess) => {
+                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.sigmob_rewardVideoPosId, 1, (int)AdvManufacturer.Sigmob, (isSuccess) => {
                                 sigmob.ShowRewardAd();
                             });
                             break;
                         case AdvManufacturer.BaiDu:
-                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.baidu_rewardVideoPosId, 1, 3, (isSuccess) => {
+                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.baidu_rewardVideoPosId, 1, (int)AdvManufacturer.BaiDu, (isSuccess) => {
                                 _ajc.Call("ShowBaiDuReward", YFAdvID.baidu_rewardVideoPosId);
                             });
                             break;
                         case AdvManufacturer.KuaiShou:
-                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.kuaishou_rewardVideoPosId.ToString(), 1, 5, (isSuccess) => {
+                            UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.kuaishou_rewardVideoPosId.ToString(), 1, (int)AdvManufacturer.KuaiShou, (isSuccess) => {
                                 _ajc.Call("ShowKuaiShouRewardAdv", YFAdvID.kuaishou_rewardVideoPosId);
                             });
                             break;
@@ -284,13 +282,13 @@ namespace YFAPI.ADV
         /// </summary>
         public void AddRewardCloseCallBack(Action action)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             rewardCallBack += action;
         }
         public void RemoveRewardCloseCallBack(Action action)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             rewardCallBack -= action;
         }
@@ -299,7 +297,7 @@ namespace YFAPI.ADV
         /// </summary>
         public void CallReward()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             // Reached from the network listeners after a rewarded video has played to the end. It
             // runs every callback added through AddRewardCloseCallBack.
@@ -310,7 +308,7 @@ namespace YFAPI.ADV
         }
         public void CallReward(string code)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             if (rewardCallBack != null)
             {
@@ -319,25 +317,25 @@ namespace YFAPI.ADV
         }
         public void CloseAdToServer(string content = "")
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             UnitySingleton<ADHTTP>.Instance.CloseAdvertToServer(null);
         }
         public void AddFullAdToServer(string content)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             // content must be two comma-separated integers: the ad type, then the network code. A
             // non-numeric part makes int.Parse throw, and a missing second part throws on data[1].
             string[] data = content.Split(',');
             string intersititialId = "";
-            // Only network codes 3 and 5 have an interstitial id here; any other code is reported
+            // Only BaiDu and KuaiShou have an interstitial id here; any other network is reported
             // with an empty id.
-            if (int.Parse(data[1]) == 3)
+            if (int.Parse(data[1]) == (int)AdvManufacturer.BaiDu)
             {
                 intersititialId = YFAdvID.baidu_intersititialVideoPosId;
             }
-            else if (int.Parse(data[1]) == 5)
+            else if (int.Parse(data[1]) == (int)AdvManufacturer.KuaiShou)
             {
                 intersititialId = YFAdvID.kuaishou_intersititialVideoPosId.ToString();
             }
@@ -348,7 +346,7 @@ namespace YFAPI.ADV
         #region 插屏视频
         public void LoadExpressFullScreenVideoAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             int index = GetAdvRateListIndex(AdvType.Intersititial);
             // Preloads every interstitial network with a nonzero weight, as LoadExpressRewardAd
@@ -382,16 +380,16 @@ namespace YFAPI.ADV
         }
         public void ShowExpressFullScreenVideoAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             int index = GetAdvRateListIndex(AdvType.Intersititial);
-            int temp = 0;
+            int weightSum = 0;
             // Same weighted rotation. The counter advances even when the chosen network has no ad
             // ready yet.
             for (int i = 0; i < advRates[index].advItems.Length; i++)
             {
-                temp += advRates[index].advItems[i].playCount;
-                if (playCount[index] < temp)
+                weightSum += advRates[index].advItems[i].playCount;
+                if (playCount[index] < weightSum)
                 {
                     playCount[index] = (playCount[index] + 1) % advRates[index].sum;
                     switch (advRates[index].advItems[i].advManufacturer)
@@ -421,7 +419,7 @@ namespace YFAPI.ADV
         #region 横幅广告
         public void LoadExpressBannerAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             int index = GetAdvRateListIndex(AdvType.Banner);
             // YouLiangHui is not preloaded because BannerExample.LoadAndShowBanner loads at show
@@ -444,16 +442,16 @@ namespace YFAPI.ADV
         }
         public void ShowExpressBannerAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             int index = GetAdvRateListIndex(AdvType.Banner);
-            int temp = 0;
+            int weightSum = 0;
             // Same weighted rotation. Only ChangShangJia and YouLiangHui serve banners; any other
             // network uses up its turn and shows nothing.
             for (int i = 0; i < advRates[index].advItems.Length; i++)
             {
-                temp += advRates[index].advItems[i].playCount;
-                if (playCount[index] < temp)
+                weightSum += advRates[index].advItems[i].playCount;
+                if (playCount[index] < weightSum)
                 {
                     playCount[index] = (playCount[index] + 1) % advRates[index].sum;
                     switch (advRates[index].advItems[i].advManufacturer)
@@ -472,7 +470,7 @@ namespace YFAPI.ADV
         }
         public void CloseBannerAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             // Both networks' banners are closed because which one is on screen is not tracked.
             csjExample.CloseBanner();
@@ -481,7 +479,7 @@ namespace YFAPI.ADV
         #endregion
         public void ClearAd()
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             // Only the ChangShangJia ads are disposed here.
             csjExample.DisposeAds();
@@ -489,7 +487,7 @@ namespace YFAPI.ADV
 
         void OnApplicationPause(bool pause)
         {
-            if (isUseAD)
+            if (isAdOff)
                 return;
             if (pause)//暂停时清理内存
             {

@@ -65,9 +65,8 @@ namespace YFAPI.ADV.YouLiangHui
                 string logStr = "OnAdExposured";
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);
-                // Each exposure is reported with 2 as the type code used for banners and 2 as the
-                // network code for YouLiangHui.
-                UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_bannerPosId, 2, 2, null);//横幅广告
+                // Each exposure is reported with 2 as the type code used for banners.
+                UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_bannerPosId, 2, (int)AdvManufacturer.YouLiangHui, null);//横幅广告
             }
 
             public void OnAdClicked()

@@ -196,10 +196,10 @@ namespace YFAPI.ADV.YouLiangHui
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);
                 // Only the video interstitial reports its showing, with 3 as the interstitial type
-                // code and 2 as the YouLiangHui network code.
+                // code.
                 if(index==1)
                 {
-                    UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_intersititialVideoPosId, 3, 2, null);
+                    UnitySingleton<ADHTTP>.Instance.AddAdvertToServer(YFAdvID.ylh_intersititialVideoPosId, 3, (int)AdvManufacturer.YouLiangHui, null);
                 }
                 
             }
