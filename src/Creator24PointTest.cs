@@ -480,8 +480,7 @@ public class Creator24PointTest
     /// </summary>
     private static void SwapList(List<PointGame24.CalculateRecord> records)
     {
-        PointGame24.CalculateRecord temp = new PointGame24.CalculateRecord();
-        temp = records[0];
+        PointGame24.CalculateRecord temp = records[0];
         records[0] = records[1];
         records[1] = temp;
     }

@@ -525,10 +525,7 @@ public class PointCreator : MonoBehaviour
     /// <param name="records"></param>
     void SwapList(List<CalculateRecord> records)
     {
-        CalculateRecord temp;
-        temp = new CalculateRecord();
-
-        temp = records[0];
+        CalculateRecord temp = records[0];
         records[0] = records[1];
         records[1] = temp;
     }

@@ -26,18 +26,11 @@ namespace Tencent.GDT
 
     public class AdError
     {
-        readonly int code;
         readonly string message;
 
-        public AdError(int code, string message)
+        public AdError(string message)
         {
-            this.code = code;
             this.message = message;
-        }
-
-        public int GetErrorCode()
-        {
-            return code;
         }
 
         public string GetErrorMsg()

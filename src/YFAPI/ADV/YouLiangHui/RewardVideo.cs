@@ -150,9 +150,7 @@ namespace YFAPI.ADV.YouLiangHui
 
             public void OnError(AdError error)
             {
-                int code = error.GetErrorCode();
-                string msg = error.GetErrorMsg();
-                string logStr = "OnError" + msg;
+                string logStr = "OnError" + error.GetErrorMsg();
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);
             }
