@@ -52,19 +52,15 @@ public class NewPlayerGuid : UnitySingleton<NewPlayerGuid>
     private void Awake()
     {
         base.Awake();
-        // The listener is registered before the new-player check, so OnDestroy can always remove
-        // it. Destroy waits for the end of the frame, so a returning player's listener is removed
-        // at once: the scene's first guide item broadcasts in its Start.
-        EventCenter.AddListener(EventType.GoToNextGuid, GoToNextGuid);
         isNewPlayer = PlayerPrefs.GetInt("IsNewPlayer", 0);
         if (isNewPlayer != 0)
         {
-            // A returning player gets no tutorial. The object is destroyed before mainPanel is
-            // looked up, so later steps never run.
-            EventCenter.RemoveListener(EventType.GoToNextGuid, GoToNextGuid);
+            // A returning player gets no tutorial. The object is destroyed before it listens or
+            // looks up mainPanel, so no step ever runs.
             Destroy(gameObject);
             return;
         }
+        EventCenter.AddListener(EventType.GoToNextGuid, GoToNextGuid);
         mainPanel = transform.Find("MainPanel").gameObject;
         mainPanel.SetActive(false);
     }
