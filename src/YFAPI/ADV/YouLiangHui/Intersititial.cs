@@ -117,18 +117,7 @@ namespace YFAPI.ADV.YouLiangHui
             {
                 string logStr = "请先加载广告";
                 // 重新加载当前广告
-                if (isFullScreen)
-                {
-                    LoadFullScreenVideoAd();
-                }
-                else if (index == 0)
-                {
-                    LoadNoVideoAd();
-                }
-                else
-                {
-                    LoadVideoAd();
-                }
+                LoadAd(index);
                 // The load above has just cleared the flag, so this is true unless OnAdLoaded ran
                 // before LoadAd returned.
                 if (!isLoaded[index])
@@ -150,6 +139,26 @@ namespace YFAPI.ADV.YouLiangHui
             else
             {
                 ad.Show();
+            }
+        }
+
+        /// <summary>
+        /// Loads the kind at index: 0 no-video, 1 video, 2 full-screen. Any other index loads
+        /// nothing.
+        /// </summary>
+        private void LoadAd(int index)
+        {
+            switch (index)
+            {
+                case 0:
+                    LoadNoVideoAd();
+                    break;
+                case 1:
+                    LoadVideoAd();
+                    break;
+                case 2:
+                    LoadFullScreenVideoAd();
+                    break;
             }
         }
 
@@ -230,19 +239,8 @@ namespace YFAPI.ADV.YouLiangHui
                 string logStr = "OnAdClosed";
                 ToastHelper.ShowToast(logStr);
                 Debug.unityLogger.Log(Constants.tagForLog, logStr);
-                // Reloads the kind that has just closed. An index outside 0 to 2 reloads nothing.
-                switch (index)
-                {
-                    case 0:
-                        Instance.LoadNoVideoAd();
-                        break;
-                    case 1:
-                        Instance.LoadVideoAd();
-                        break;
-                    case 2:
-                        Instance.LoadFullScreenVideoAd();
-                        break;
-                }
+                // Reloads the kind that has just closed.
+                Instance.LoadAd(index);
             }
 
             public void OnAdRenderSuccess()
